@@ -1,0 +1,23 @@
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+
+namespace WebUI
+{
+    public class MvcApplication : HttpApplication
+    {
+        public static void RegisterRoutes(RouteCollection routes)
+        {
+            routes.IgnoreRoute("{resource}.axd/{*pathInfo}");
+
+            routes.MapRoute(null, "", new { controller = "Home", action = "Index" });
+            routes.MapRoute(null, "Articles", new { controller = "Articles", action = "Index" });
+            routes.MapRoute(null, "{controller}/{action}/{id}", new { action = "Index", id = UrlParameter.Optional });
+        }
+
+        protected void Application_Start()
+        {
+            RegisterRoutes(RouteTable.Routes);
+        }
+    }
+}
