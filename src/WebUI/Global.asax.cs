@@ -1,6 +1,10 @@
+using System.IO;
 using System.Web;
+using System.Web.Configuration;
+using System.Web.Hosting;
 using System.Web.Mvc;
 using System.Web.Routing;
+using DomainModel.Concrete;
 
 namespace WebUI
 {
@@ -18,6 +22,10 @@ namespace WebUI
         protected void Application_Start()
         {
             RegisterRoutes(RouteTable.Routes);
+
+            var repository = new SqliteRepository(WebConfigurationManager.ConnectionStrings["Site"].ConnectionString);
+            repository.CreateTables(File.ReadAllText(HostingEnvironment.MapPath("~/App_Data/Schema.sql")));
+            ControllerBuilder.Current.SetControllerFactory(new RepositoryControllerFactory(repository));
         }
     }
 }
