@@ -20,7 +20,7 @@ namespace Tests
         }
         
         [Test]
-        public void Slash_Goes_To_All_Articles()
+        public void Slash_Articles_Goes_To_All_Articles()
         {
             TestRoute("~/Articles", new { controller = "Articles", action = "Index" });
         }

@@ -20,9 +20,9 @@ namespace Tests
             /// Hands the path back unchanged. An unconfigured Moq response would return null here
             /// and break URL generation.
             /// </summary>
-            public override string ApplyAppPathModifier(string x)
+            public override string ApplyAppPathModifier(string virtualPath)
             {
-                return x;
+                return virtualPath;
             }
         }
 
@@ -34,7 +34,7 @@ namespace Tests
         }
         
         [Test]
-        public void All_Articles_Is_At_Slash()
+        public void All_Articles_Is_At_Slash_Articles()
         {
             string url = GetOutboundUrl(new { controller = "Articles", action = "Index"});
             Assert.AreEqual("/Articles", url);
